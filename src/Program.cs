@@ -14,7 +14,7 @@ namespace autoUpdate_DB
         {
             string result = "";
             int flag = 0;
-            string resultFile = Updater.CurrentWorkDirectory.FullName + @"\autoUpdate_DB.txt";
+            string resultFile = Updater.CurrentWorkDirectory.FullName + "/autoUpdate_DB.txt";
             try
             {
                 // Expected order is machine list, web root, then version; fewer than three
