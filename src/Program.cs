@@ -57,7 +57,7 @@ namespace autoUpdate_DB
 		Console.WriteLine("更新成功");
                 flag = 1;
             }
-            catch (System.ServiceProcess.TimeoutException ex)
+            catch (System.ServiceProcess.TimeoutException)
             {
                 result = "服务" + 15 + "秒内未启动";
                 Console.WriteLine(result);
